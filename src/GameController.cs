@@ -232,12 +232,12 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Kills floor(count*percent), so 3 crabs at 0.25 kills none. Crabs already dead still carry
-    /// the tag and use up a slot without dying.
+    /// Kills floor(live count*percent), so 3 crabs at 0.25 kills none. Crabs already dead still
+    /// carry the tag, so they are left out of the count and the loop.
     /// </summary>
     public void killRandomCrabs(float percent)
     {
-        GameObject[] crabs = GameObject.FindGameObjectsWithTag("Crab");
+        GameObject[] crabs = System.Array.FindAll(GameObject.FindGameObjectsWithTag("Crab"), crab => crab.GetComponent<CrabController>().isAlive);
 
         int num2Kill = Mathf.FloorToInt(crabs.Length * percent);
 

@@ -387,6 +387,16 @@ public class GameTests
     }
 
     [Fact]
+    public void InsecticideKillsAQuarterOfTheLiveCrabsOnly()
+    {
+        Start(0);
+        foreach (var crab in LiveCrabs().Take(8)) crab.doKillCrab();
+        Catch(2);
+
+        Assert.Equal((11, 9), (game.numCrabsKilled, game.numCrabsAlive));
+    }
+
+    [Fact]
     public void TheStudioLinkOpensItsAddress()
     {
         Assert.Contains("open https://studio.example/", Output(() => Host.Frame(game.visitTorraNia)));
