@@ -13,11 +13,11 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     switch (words.Length > 0 ? words[0] : "")
     {
-        case "easy": Host.Frame(() => game.startNewGame(0)); break;
-        case "medium": Host.Frame(() => game.startNewGame(1)); break;
-        case "hard": Host.Frame(() => game.startNewGame(2)); break;
-        case "again": Host.Frame(game.playAgain); break;
-        case "studio": Host.Frame(game.visitTorraNia); break;
+        case "easy": Button(() => game.startNewGame(0)); break;
+        case "medium": Button(() => game.startNewGame(1)); break;
+        case "hard": Button(() => game.startNewGame(2)); break;
+        case "again": Button(game.playAgain); break;
+        case "studio": Button(game.visitTorraNia); break;
         case "move" when words.Length == 3:
             Input.mouseX = float.Parse(words[1], CultureInfo.InvariantCulture);
             Input.mouseY = float.Parse(words[2], CultureInfo.InvariantCulture);
@@ -34,6 +34,13 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
     Console.WriteLine(Screen());
 }
 if (Application.quitRequested) Console.WriteLine("quit");
+
+// The scene's buttons play the scratch sound (SoundController's "all buttons") with their call.
+void Button(Action onClick) => Host.Frame(() =>
+{
+    scene.sound.playSound(0);
+    onClick();
+});
 
 string Screen()
 {
