@@ -130,7 +130,7 @@ public class GameTests
     [Fact]
     public void TheMouseSteersTheHandWhileLockedAtCappedSpeedAndScratches()
     {
-        var quiet = Output(() => Start(1));
+        var started = Output(() => Start(1));
         var body = scene.hand.GetComponent<Rigidbody2D>();
         Input.mouseX = 30;
         Host.Frame();
@@ -140,7 +140,7 @@ public class GameTests
         Frames(2);
         Assert.True(body.velocity.magnitude <= 20.001f);
 
-        Assert.Contains("sound: scratch", quiet);
+        Assert.Contains("sound: scratch", started);
         Assert.DoesNotContain("scratch", Output(() => Frames(230)));
         Assert.Contains("sound: scratch", Output(() => Frames(310)));
 

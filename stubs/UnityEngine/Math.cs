@@ -44,7 +44,7 @@ namespace UnityEngine
 
         public static void InitState(int seed) => generator = new System.Random(seed);
 
-        // The int form leaves out max; the float form may return it.
+        // The int form leaves out max.
         public static int Range(int min, int max) => generator.Next(min, max);
         public static float Range(float min, float max) => min + (float)(generator.NextDouble() * (max - min));
     }
