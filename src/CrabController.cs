@@ -60,14 +60,14 @@ public class CrabController : MonoBehaviour
                 this.moveCrab();
             }
 
-            // Only live crabs bite. Below maxCrabs a bite comes with a clone, and multiply resets
-            // the timer.
-            if (isAlive && reproduceTimer >= GameController.instance.reproduceSpeed && GameController.instance.numCrabsAlive < GameController.instance.maxCrabs)
+            // Only live crabs bite, and none after game over. Below maxCrabs a bite comes with a
+            // clone, and multiply resets the timer.
+            if (isAlive && !GameController.instance.gameOver && reproduceTimer >= GameController.instance.reproduceSpeed && GameController.instance.numCrabsAlive < GameController.instance.maxCrabs)
             {   //if I'm alive (so dead crabs can't bite) and I have been alive for longer than the reproduceSpeed (higher reproduceSpeed = slower reproduce)
                 this.bitePlayer();
                 this.multiply(); //and if there are less than max crabs
             }
-            else if (isAlive && reproduceTimer >= GameController.instance.reproduceSpeed && GameController.instance.numCrabsAlive >= GameController.instance.maxCrabs)
+            else if (isAlive && !GameController.instance.gameOver && reproduceTimer >= GameController.instance.reproduceSpeed && GameController.instance.numCrabsAlive >= GameController.instance.maxCrabs)
             {   //if I'm alive and I have been alive far longer than I should because I can't reproduce
                 // At the cap the crab still bites on the same interval, so a full field turns into
                 // steady damage.

@@ -235,6 +235,8 @@ public class GameTests
         Assert.StartsWith("Its just too many bites!", game.gameOverText.text);
         Assert.Contains("sound: loss", sounds);
         Assert.Equal(20, GameObject.FindGameObjectsWithTag("Crab").Length);
+        Frames(120);
+        Assert.Equal((0f, 0, 20), (game.health, game.numBites, game.numCrabsTotal));
     }
 
     [Fact]
