@@ -61,7 +61,7 @@ public class ShelfController : MonoBehaviour
 
         //spawns a random med from my stack of meds I saved in the GameObject
         int rand = Random.Range(0, medicine.Length);
-        GameObject real_medicine = Instantiate(this.medicine[rand], new Vector3(spawnX, spawnY, 0), Quaternion.identity);
+        Instantiate(this.medicine[rand], new Vector3(spawnX, spawnY, 0), Quaternion.identity);
 
         //play the spawn noise
         SoundController.instance.playSound(5);
