@@ -136,7 +136,7 @@ public class GameController : MonoBehaviour
             this.gameOverTitle.sprite = this.winTitle[1];
 
             this.gameOverText.text = "Its just too many bites!  You can't handle it anymore, you're gonna have to take a trip to the doctor.  Man explaining this is going to be awkward.  You better hope they've got some cream to fix this...";
-            this.gameOverScore.text = "Crabs Killed: " + this.numCrabsKilled + "\n" + "Bites: " + this.numBites; ;
+            this.gameOverScore.text = "Crabs Killed: " + this.numCrabsKilled + "\n" + "Bites: " + this.numBites;
         }
     }
 
